@@ -1,0 +1,13 @@
+using System.IO;
+
+namespace Phistory
+{
+    /// <summary>
+    /// Receives file additions and removals.
+    /// </summary>
+    interface IObjectManager
+    {
+        void Add(FileInfo file);
+        void Remove(FileInfo file);
+    }
+}

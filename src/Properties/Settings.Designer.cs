@@ -1,0 +1,6 @@
+namespace Phistory.Properties {
+    [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
+    
+    public sealed partial class Settings : global::System.Configuration.ApplicationSettingsBase {
+    }
+}

@@ -1,0 +1,36 @@
+using System;
+
+namespace Phistory
+{
+ 	/// <summary>
+ 	/// Fixed set of thumbnail edge sizes in pixels; equality compares only Value.
+ 	/// </summary>
+ 	public class ThumbnailSize
+	{
+		public static ThumbnailSize THUMB_SIZE_L = new ThumbnailSize(800);
+		public static ThumbnailSize THUMB_SIZE_M = new ThumbnailSize(160);
+		public static ThumbnailSize THUMB_SIZE_S = new ThumbnailSize(120);
+		public readonly int Value;
+
+		private ThumbnailSize(int value)
+		{
+			this.Value = value;
+		}
+      
+	 	public override string ToString()
+        {
+            return this.Value.ToString();
+        }
+		
+		public override Boolean Equals(Object obj)
+		{
+			// Casting throws for objects of another type, and a null argument also throws.
+			return (this.Value == ((ThumbnailSize)obj).Value);
+		}
+		
+		public override int GetHashCode()
+		{
+			return this.Value.GetHashCode();
+		}
+	}
+}
