@@ -36,6 +36,8 @@ namespace Phistory
 
             FocusVisualStyle = null;
 
+            CultureResources.ResourceProvider.DataChanged += new EventHandler(this.OnResourceProviderDataChanged);
+
             //  button grid
             buttonGrid = new Grid();
             Children.Add(buttonGrid);

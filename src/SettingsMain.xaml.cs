@@ -27,6 +27,7 @@ namespace Phistory {
             textBox1.Text = dir;
 	    
 	    // language combobox
+	    cbCulture.ItemsSource = CultureResources.Cultures;
 	    cbCulture.SelectedItem = Phistory.Properties.Resources.Culture;
 	    
 	    // date format combobox
