@@ -124,7 +124,7 @@ namespace Phistory.Tests
         }
 
         [Fact]
-        public void AnsweringTheTimelinesQueries()
+        public void AnswersTheTimelinesQueries()
         {
             string[] dates = { "2011:05:01 10:00:00", "2011:05:01 10:00:01", "2011:05:01 10:00:02", "2011:06:01 10:00:00" };
             foreach (string date in dates)
@@ -145,7 +145,7 @@ namespace Phistory.Tests
             Assert.Equal(4, blocks.Sum(b => b.PictureCount));
             Assert.Equal(Ticks(dates[0]), blocks.First().Begin);
             Assert.Equal(Ticks(dates[3]), blocks.Last().End);
-            Assert.Equal(2, manager.GetDisplayBlocks(keys[0], keys[2]).Count);
+            Assert.Equal(3, manager.GetDisplayBlocks(keys[0], keys[2]).Sum(b => b.PictureCount));
 
             Assert.Equal(Ticks(dates[1]), manager.GetNextPicture(keys[0]).Time);
             Assert.Null(manager.GetNextPicture(keys[3]));
