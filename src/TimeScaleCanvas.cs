@@ -30,7 +30,6 @@ namespace Phistory {
         public long Time { get; private set; }
         public long Scale { get; private set; }
 
-        protected PictureManager Manager;
         protected PictureCanvas PictureCanvas;
         protected IndexCanvas IndexCanvas;
         protected ToolBox ToolBox;
@@ -40,7 +39,6 @@ namespace Phistory {
         protected long MouseDownTime;
 
         public TimeScaleCanvas(PictureManager manager, long time, long scale) {
-            Manager = manager;
             Time = time;
             Scale = scale;
             Background = new SolidColorBrush(Util.GetBackgroundColor());
@@ -69,11 +67,11 @@ namespace Phistory {
             CultureResources.ResourceProvider.DataChanged += new EventHandler(OnResourceProviderDataChanged);
             Util.AuthorityProvider.UserActivated += new EventHandler(OnUserActivated);
 
-            Manager.SynchronizeStatusNotified += new PictureManager.SynchronizeStatusEventHandler(OnSynchronizeStatusNotified);
-            Manager.SynchronizeCompleted += new EventHandler(OnSynchronizeCompleted);
+            manager.SynchronizeStatusNotified += new PictureManager.SynchronizeStatusEventHandler(OnSynchronizeStatusNotified);
+            manager.SynchronizeCompleted += new EventHandler(OnSynchronizeCompleted);
             // A loaded index picks up what changed in its folder since the last run.
-            if (Manager.DirPath != null) {
-                Thread thread = new Thread(new ThreadStart(Manager.Synchronize));
+            if (manager.DirPath != null) {
+                Thread thread = new Thread(new ThreadStart(manager.Synchronize));
                 thread.Start();
             }
         }
