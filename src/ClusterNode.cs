@@ -236,8 +236,9 @@ namespace Phistory
             if (Key != node.Key)
                 return false;
 
-            if (this.IsLeaf && node.IsLeaf)
-                return true;
+            // A leaf equals only a leaf, so a leaf's missing children are never compared.
+            if (this.IsLeaf || node.IsLeaf)
+                return this.IsLeaf && node.IsLeaf;
             // Inner nodes are equal when their keys match and their subtrees match recursively.
             return LeftChild.Equals(node.LeftChild) && RightChild.Equals(node.RightChild);
         }
@@ -340,7 +341,7 @@ namespace Phistory
                 // widest split. Its larger child's main leaf was already yielded, so only the
                 // smaller side adds a new leaf.
                 current = maxNode.SmallerChild.getMostImportantNode();
-                condidates.Remove(maxNode);
+                condidates.RemoveAt(condidates.Count - 1);
 
                 bool isAdded = false;
 

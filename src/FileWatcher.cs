@@ -68,7 +68,7 @@ namespace Phistory
 							Manager.Add(diskFile);
 						}
 							/* updated file */
-						else if (!diskFile.CreationTimeUtc.Equals(((FileInfo)memoryDirectory.FileTable[diskFile.FullName]).CreationTimeUtc))
+						else if (!diskFile.LastWriteTimeUtc.Equals(((FileInfo)memoryDirectory.FileTable[diskFile.FullName]).LastWriteTimeUtc))
 						{
 							Console.WriteLine("detect updated file on disk:" + diskFile.FullName);
 							memoryDirectory.FileTable[diskFile.FullName] = diskFile;
@@ -100,7 +100,8 @@ namespace Phistory
 				{
 					// Subfolders are visited here and again from Synchronize, which walks every
 					// folder from the disk table; a folder seen here for the first time is
-					// registered on the earlier visit.
+					// registered on the earlier visit. Hidden folders stay out, as in the disk table.
+					if((subDir.Attributes & FileAttributes.Hidden) != FileAttributes.Hidden)
 					this.CompareDirectoryInfo(subDir);
 				}
 			}

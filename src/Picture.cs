@@ -19,6 +19,7 @@ namespace Phistory
     {
         // Pict Thumbnail Store
         private static FileDataStore ThumbStore = null;
+        private static readonly object ThumbStoreLock = new object();
         public delegate void BusyEnter();
         public delegate void BusyExit();
 
@@ -260,9 +261,10 @@ namespace Phistory
         /// </summary>
         public void RegistSmallThumbnail(Bitmap registBitmap)
         {
-            lock (this)
+            lock (ThumbStoreLock)
             {
-                // The store is created on first use and is shared by every picture.
+                // The store is created on first use and is shared by every picture, so one lock
+                // for all pictures guards it.
                 if (ThumbStore == null)
                 {
                     ThumbStore = new FileDataStore("thumbs");
@@ -293,7 +295,7 @@ namespace Phistory
             // The image is returned at once. Its Source is set later on its dispatcher, either
             // from the cache or after background creation.
             PhImage image = new PhImage(this);
-            lock (this)
+            lock (ThumbStoreLock)
             {
 
                 if (ThumbStore == null)
@@ -339,7 +341,8 @@ namespace Phistory
 
         public override bool Equals(object obj)
         {
-            return OriginalPath.Equals((obj as Picture).OriginalPath);
+            Picture other = obj as Picture;
+            return other != null && OriginalPath.Equals(other.OriginalPath);
         }
 
         public int CompareTo(Picture other)

@@ -183,6 +183,7 @@ namespace Phistory
 				this.PathTree.Remove(picture.OriginalPath);
 				this.DateTree.Remove(picture.Time);
 				this.PictureAnalyzer.Remove(picture.ClusterNode);
+				this.StaredPictureList.Remove(picture);
 
 				if (this.DuplicatedList.ContainsKey(picture.Time))
 				{

@@ -27,7 +27,8 @@ namespace Phistory
 
 		public override Boolean Equals(Object obj)
 		{
-			return (this.Value == ((ThumbnailAngle)obj).Value);
+			ThumbnailAngle other = obj as ThumbnailAngle;
+			return (other != null && this.Value == other.Value);
 		}
 
 		public override int GetHashCode()

@@ -24,8 +24,9 @@ namespace Phistory
 		
 		public override Boolean Equals(Object obj)
 		{
-			// Casting throws for objects of another type, and a null argument also throws.
-			return (this.Value == ((ThumbnailSize)obj).Value);
+			// Null and objects of another type are not equal.
+			ThumbnailSize other = obj as ThumbnailSize;
+			return (other != null && this.Value == other.Value);
 		}
 		
 		public override int GetHashCode()

@@ -235,11 +235,11 @@ namespace Phistory
                     int thum_tagNum = ReadInt(bytes, thum_ifdEntries + 2 + 12 * j, 2, isLittleEndian);
                     if (thum_tagNum == 256)// 0x100
                     {
-                        width = ReadInt(bytes, thum_ifdEntries + 2 + 12 * j + 8, 2, isLittleEndian) + exifStartPosition + 10;
+                        width = ReadInt(bytes, thum_ifdEntries + 2 + 12 * j + 8, 2, isLittleEndian);
                     }
                     else if (thum_tagNum == 257)// 0x101
                     {
-                        height = ReadInt(bytes, thum_ifdEntries + 2 + 12 * j + 8, 2, isLittleEndian) + exifStartPosition + 10;
+                        height = ReadInt(bytes, thum_ifdEntries + 2 + 12 * j + 8, 2, isLittleEndian);
                     }
                     else if (thum_tagNum == 513)// 0x201
                     {
@@ -281,12 +281,19 @@ namespace Phistory
                     }
                 }
 
+                // サムネイルのデータがない場合はサムネイルを付与しない
+                if ((thumbBytes == null) || (thumbBytes.Length == 0))
+                {
+                    return minExifData;
+                }
+
                 Bitmap thumbBitmap = new Bitmap(new System.IO.MemoryStream(thumbBytes));
 
                 if (thumbBitmap.Width > thumbBitmap.Height)
                 {
                     if (ThumbnailSize.THUMB_SIZE_S.Value > thumbBitmap.Width)
                     {
+                        thumbBitmap.Dispose();
                         return minExifData;
                     }
                 }
@@ -294,6 +301,7 @@ namespace Phistory
                 {
                     if (ThumbnailSize.THUMB_SIZE_S.Value > thumbBitmap.Height)
                     {
+                        thumbBitmap.Dispose();
                         return minExifData;
                     }
                 }
@@ -328,6 +336,7 @@ namespace Phistory
                     }
 
                     Bitmap trimed = thumbBitmap.Clone(rect, thumbBitmap.PixelFormat);
+                    thumbBitmap.Dispose();
                     thumbBitmap = trimed;
                 }
 
@@ -475,11 +484,11 @@ namespace Phistory
                 int thum_tagNum = ReadInt(bytes, subTiffHeaderOffset + 2 + 12 * j, 2, isLittleEndian);
                 if (thum_tagNum == 256)// 0x100
                 {
-                    width = ReadInt(bytes, subTiffHeaderOffset + 2 + 12 * j + 8, 2, isLittleEndian) + exifStartPosition + 10;
+                    width = ReadInt(bytes, subTiffHeaderOffset + 2 + 12 * j + 8, 2, isLittleEndian);
                 }
                 else if (thum_tagNum == 257)// 0x101
                 {
-                    height = ReadInt(bytes, subTiffHeaderOffset + 2 + 12 * j + 8, 2, isLittleEndian) + exifStartPosition + 10;
+                    height = ReadInt(bytes, subTiffHeaderOffset + 2 + 12 * j + 8, 2, isLittleEndian);
                 }
                 else if (thum_tagNum == 513)// 0x201
                 {
@@ -527,6 +536,7 @@ namespace Phistory
             {
                 if (longerEdge > thumbBitmap.Width)
                 {
+                    thumbBitmap.Dispose();
                     return null;
                 }
             }
@@ -534,6 +544,7 @@ namespace Phistory
             {
                 if (longerEdge > thumbBitmap.Height)
                 {
+                    thumbBitmap.Dispose();
                     return null;
                 }
             }
@@ -568,6 +579,7 @@ namespace Phistory
                 }
 
                 Bitmap trimed = thumbBitmap.Clone(rect, thumbBitmap.PixelFormat);
+                thumbBitmap.Dispose();
                 thumbBitmap = trimed;
             }
 

@@ -76,6 +76,12 @@ namespace Phistory.Tests
                 System.Drawing.Bitmap thumbnail = Util.GetExifThumbnail(path, 400, 300, ThumbnailSize.THUMB_SIZE_S.Value);
                 Assert.Equal(160, thumbnail.Width);
                 Assert.Equal(120, thumbnail.Height);
+
+                // A thumbnail directory without thumbnail data leaves the rest of the EXIF data.
+                TestJpeg.Write(path, 40, 30, "2011:05:01 10:00:00", thumbnail: new byte[0]);
+                exif = Util.ReadMinExif(path);
+                Assert.Equal("2011:05:01 10:00:00\0", exif.DateTime);
+                Assert.Null(exif.ThumbnailBitmap);
             }
             finally
             {

@@ -87,6 +87,12 @@ namespace Phistory.Tests
 
             Assert.Equal(new[] { first == shownTwin ? twin : first, added }.OrderBy(p => p), Shown());
             Assert.Equal(2, completed);
+
+            // With nothing changed, the hidden folder is not picked up and dropped again, so
+            // nothing is rebuilt.
+            int statusCount = statuses.Count;
+            Synchronize();
+            Assert.Equal(statusCount, statuses.Count);
         }
 
         [Fact]
@@ -174,6 +180,11 @@ namespace Phistory.Tests
             Assert.Equal(new[] { pictures[0], pictures[2] }, manager.GetStaredPictures(pictures[0].Time, pictures[2].Time));
             Assert.Equal(new[] { pictures[2] }, manager.GetStaredPictures(pictures[0].Time + 1, pictures[2].Time));
             Assert.Empty(manager.GetStaredPictures(pictures[0].Time + 1, pictures[2].Time - 1));
+
+            // A starred photo whose file is deleted leaves the starred list.
+            File.Delete(pictures[2].OriginalPath);
+            Synchronize();
+            Assert.Equal(new[] { pictures[0] }, manager.GetStaredPictures(pictures[0].Time, pictures[2].Time));
 
             Picture rotated = pictures[0];
             Assert.Equal(new System.Drawing.Size(120, 90), rotated.GetThumbnailSize(ThumbnailSize.THUMB_SIZE_S));
