@@ -95,96 +95,122 @@ namespace Phistory
                 {
                     if (make)
                     {
-                        Bitmap originalBitmap = null;
-                        // The preferred sources are a supplied bitmap first, then the Exif
-                        // thumbnail for the small size. If either fails, the code falls back to
-                        // decoding the full file.
-                        if (RegistBitmap != null)
+                        try
                         {
-                            originalBitmap = RegistBitmap;
-                        }
-                        else if (Size.Equals(ThumbnailSize.THUMB_SIZE_S))
-                        {
-                            try
+                            Bitmap originalBitmap = null;
+                            // The preferred sources are a supplied bitmap first, then the Exif
+                            // thumbnail for the small size. If either fails, the code falls back to
+                            // decoding the full file.
+                            if (RegistBitmap != null)
                             {
-                                originalBitmap = Util.GetExifThumbnail(OriginalPath, ReturnImage.SourcePicture.OriginalWidth, ReturnImage.SourcePicture.OriginalHeight, Size.Value);
+                                originalBitmap = RegistBitmap;
                             }
-                            catch (Exception)
+                            else if (Size.Equals(ThumbnailSize.THUMB_SIZE_S))
                             {
-                                originalBitmap = null;
-                            }
-                        }
-                        if (originalBitmap != null)
-                        {
-                            Bitmap saveMe = CreateThumbnail(originalBitmap, Size, Angle);
-                            MemoryStream baos = new MemoryStream();
-                            saveMe.Save(baos, ImageFormat.Jpeg);
-                            thumbBytes = baos.ToArray();
-                            ThumbStore.Add(OriginalPath.ToLower() + "/" + Angle + "/" + ThumbnailSize.THUMB_SIZE_S, thumbBytes);
-                            baos.Close();
-                        }
-                        else
-                        {
-                            // The full decode makes the large thumbnail from the original, the
-                            // medium one from the large, and the small one from the medium.
-                            // Rotation is applied only once, at the large step.
-                            MemoryStream baos = new MemoryStream();
-                            Bitmap originalBitmap1 = new Bitmap(OriginalPath.ToLower());
-                            Bitmap LargeThumbBitmap = CreateThumbnail(originalBitmap1, ThumbnailSize.THUMB_SIZE_L, Angle);
-
-                            baos = new MemoryStream();
-                            LargeThumbBitmap.Save(baos, ImageFormat.Jpeg);
-                            byte[] largeThumbBytes = baos.ToArray();
-                            ThumbStore.Add(OriginalPath.ToLower() + "/" + Angle + "/" + ThumbnailSize.THUMB_SIZE_L, largeThumbBytes);
-                            baos.Close();
-                            if (Size == ThumbnailSize.THUMB_SIZE_L)
-                            {
-                                thumbBytes = largeThumbBytes;
-                            }
-
-                            // Angle 0 is used because the large bitmap is already rotated.
-                            Bitmap MiddleThumbBitmap = CreateThumbnail(LargeThumbBitmap, ThumbnailSize.THUMB_SIZE_M, ThumbnailAngle.THUMB_ANGLE_0);
-                            baos = new MemoryStream();
-                            MiddleThumbBitmap.Save(baos, ImageFormat.Jpeg);
-                            byte[] middleThumgBytes = baos.ToArray();
-                            ThumbStore.Add(OriginalPath.ToLower() + "/" + Angle + "/" + ThumbnailSize.THUMB_SIZE_M, baos.ToArray());
-                            baos.Close();
-                            if (Size == ThumbnailSize.THUMB_SIZE_M)
-                            {
-                                thumbBytes = middleThumgBytes;
-                            }
-
-                            // The small thumbnail is skipped if one is already stored.
-                            if (!ThumbStore.Contains(OriginalPath.ToLower() + "/" + Angle + "/" + ThumbnailSize.THUMB_SIZE_S))
-                            {
-                                Bitmap SmallThumbBitmap = CreateThumbnail(MiddleThumbBitmap, ThumbnailSize.THUMB_SIZE_S, ThumbnailAngle.THUMB_ANGLE_0);
-                                baos = new MemoryStream();
-                                SmallThumbBitmap.Save(baos, ImageFormat.Jpeg);
-                                byte[] smallThumgBytes = baos.ToArray();
-                                ThumbStore.Add(OriginalPath.ToLower() + "/" + Angle + "/" + ThumbnailSize.THUMB_SIZE_S, baos.ToArray());
-                                baos.Close();
-                                if (Size == ThumbnailSize.THUMB_SIZE_S)
+                                try
                                 {
-                                    thumbBytes = smallThumgBytes;
+                                    originalBitmap = Util.GetExifThumbnail(OriginalPath, ReturnImage.SourcePicture.OriginalWidth, ReturnImage.SourcePicture.OriginalHeight, Size.Value);
+                                }
+                                catch (Exception)
+                                {
+                                    originalBitmap = null;
                                 }
                             }
-                        }                      
+                            if (originalBitmap != null)
+                            {
+                                Bitmap saveMe = CreateThumbnail(originalBitmap, Size, Angle);
+                                originalBitmap.Dispose();
+                                MemoryStream baos = new MemoryStream();
+                                saveMe.Save(baos, ImageFormat.Jpeg);
+                                saveMe.Dispose();
+                                thumbBytes = baos.ToArray();
+                                ThumbStore.Add(OriginalPath.ToLower() + "/" + Angle + "/" + Size, thumbBytes);
+                                baos.Close();
+                            }
+                            else
+                            {
+                                // The full decode makes the large thumbnail from the original, the
+                                // medium one from the large, and the small one from the medium.
+                                // Rotation is applied only once, at the large step.
+                                MemoryStream baos = new MemoryStream();
+                                Bitmap originalBitmap1 = new Bitmap(OriginalPath.ToLower());
+                                Bitmap LargeThumbBitmap = CreateThumbnail(originalBitmap1, ThumbnailSize.THUMB_SIZE_L, Angle);
+                                // Disposing the original releases the file.
+                                originalBitmap1.Dispose();
+
+                                baos = new MemoryStream();
+                                LargeThumbBitmap.Save(baos, ImageFormat.Jpeg);
+                                byte[] largeThumbBytes = baos.ToArray();
+                                ThumbStore.Add(OriginalPath.ToLower() + "/" + Angle + "/" + ThumbnailSize.THUMB_SIZE_L, largeThumbBytes);
+                                baos.Close();
+                                if (Size == ThumbnailSize.THUMB_SIZE_L)
+                                {
+                                    thumbBytes = largeThumbBytes;
+                                }
+
+                                // Angle 0 is used because the large bitmap is already rotated.
+                                Bitmap MiddleThumbBitmap = CreateThumbnail(LargeThumbBitmap, ThumbnailSize.THUMB_SIZE_M, ThumbnailAngle.THUMB_ANGLE_0);
+                                LargeThumbBitmap.Dispose();
+                                baos = new MemoryStream();
+                                MiddleThumbBitmap.Save(baos, ImageFormat.Jpeg);
+                                byte[] middleThumgBytes = baos.ToArray();
+                                ThumbStore.Add(OriginalPath.ToLower() + "/" + Angle + "/" + ThumbnailSize.THUMB_SIZE_M, baos.ToArray());
+                                baos.Close();
+                                if (Size == ThumbnailSize.THUMB_SIZE_M)
+                                {
+                                    thumbBytes = middleThumgBytes;
+                                }
+
+                                // The small thumbnail is skipped if one is already stored.
+                                if (!ThumbStore.Contains(OriginalPath.ToLower() + "/" + Angle + "/" + ThumbnailSize.THUMB_SIZE_S))
+                                {
+                                    Bitmap SmallThumbBitmap = CreateThumbnail(MiddleThumbBitmap, ThumbnailSize.THUMB_SIZE_S, ThumbnailAngle.THUMB_ANGLE_0);
+                                    baos = new MemoryStream();
+                                    SmallThumbBitmap.Save(baos, ImageFormat.Jpeg);
+                                    SmallThumbBitmap.Dispose();
+                                    byte[] smallThumgBytes = baos.ToArray();
+                                    ThumbStore.Add(OriginalPath.ToLower() + "/" + Angle + "/" + ThumbnailSize.THUMB_SIZE_S, baos.ToArray());
+                                    baos.Close();
+                                    if (Size == ThumbnailSize.THUMB_SIZE_S)
+                                    {
+                                        thumbBytes = smallThumgBytes;
+                                    }
+                                }
+                                MiddleThumbBitmap.Dispose();
+                            }                      
+                        }
+                        catch (Exception e)
+                        {
+                            // A missing or undecodable file leaves thumbBytes null, so no image is
+                            // set, and the key is still released below.
+                            Console.WriteLine(e.StackTrace);
+                        }
                     }
                     else
                     {
-                        // A waiter reads whatever the creator stored, which is null if its size
-                        // was not produced.
+                        // A waiter reads whatever the creator stored. A creator that made only the
+                        // small thumbnail from a supplied bitmap or the Exif data leaves the other
+                        // sizes missing, so a missing size is requested again.
                         thumbBytes = ThumbStore.Get(OriginalPath.ToLower() + "/" + Angle + "/" + Size);
+                        if (thumbBytes == null)
+                        {
+                            CreateImageControl(state);
+                            return;
+                        }
                     }
 
-                    // Removal and the exit event happen under the same lock as the entered check,
-                    // so the count test stays consistent.
-                    lock (InProcessDict)
+                    // Only the creator removes its key and raises the exit event, under the same
+                    // lock as the entered check, so the count test stays consistent and each exit
+                    // matches an enter.
+                    if (make)
                     {
-                        InProcessDict.Remove(OriginalPath.ToLower() + "/" + Angle);
-                        if (InProcessDict.Count == 0)
+                        lock (InProcessDict)
                         {
-                            ImageControlProccessingExited();
+                            InProcessDict.Remove(OriginalPath.ToLower() + "/" + Angle);
+                            if (InProcessDict.Count == 0)
+                            {
+                                ImageControlProccessingExited();
+                            }
                         }
                     }
 

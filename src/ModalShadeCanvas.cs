@@ -281,10 +281,18 @@ namespace Phistory
                 DisplayedNextButton.ToolTip = Properties.Resources.PremiumFunction + Properties.Resources.TipDispNext;
             }
 
-            Util.AuthorityProvider.IsActivatedUser();
+            if (Util.AuthorityProvider.IsActivatedUser())
+            {
+                OpenFolderButton.ToolTip = Properties.Resources.TipOpenFolder;
+            }
+            else
+            {
+                OpenFolderButton.ToolTip = Properties.Resources.PremiumFunction + Properties.Resources.TipOpenFolder;
+            }
 
             RotateLeftButton.ToolTip = Properties.Resources.TipRotLeft;
             RotateRightButton.ToolTip = Properties.Resources.TipRotRight;
+            BackButton.ToolTip = Properties.Resources.TipBack;
         }
 
         protected override Size ArrangeOverride(Size arrangeSize)
@@ -397,10 +405,9 @@ namespace Phistory
                     _image.Width = size.Width;
                     _image.Height = size.Height;
 
-                    // Fits the picture into 90% of the panel. Each check scales the original size,
-                    // so when both apply the height check wins, and since it only shrinks further
-                    // the result still fits both; e.g. 2000x1000 in 1000x500 gives 0.9*500/1000 =
-                    // 0.45, so 900x450.
+                    // Fits the picture into 90% of the panel. The height check scales the size the
+                    // width check left, so when both apply the result fits both; e.g. 2000x1000 in
+                    // 1000x500 gives 0.9*1000/2000 = 0.45, so 900x450, which already fits the height.
                     if (size.Width > ActualWidth * 0.9)
                     {
                         double ratio = ActualWidth * 0.9 / size.Width;
@@ -408,11 +415,11 @@ namespace Phistory
                         _image.Height = size.Height * ratio;
                     }
 
-                    if (size.Height > ActualHeight * 0.9)
+                    if (_image.Height > ActualHeight * 0.9)
                     {
-                        double ratio = ActualHeight * 0.9 / size.Height;
-                        _image.Width = size.Width * ratio;
-                        _image.Height = size.Height * ratio; 
+                        double ratio = ActualHeight * 0.9 / _image.Height;
+                        _image.Width = _image.Width * ratio;
+                        _image.Height = _image.Height * ratio; 
                     }
 
                     SetTop(_image, (ActualHeight - _image.Height) / 2);

@@ -472,7 +472,7 @@ namespace Phistory {
                             Picture prevPicture = Manager.GetPrevPicture(columnBegin / 10000);
                             if (prevPicture != null) {
 
-                                List<Picture> RecursivedisplaypictureList = GetDisplayPictures(prevPicture.Time, prevPicture.Time - 1);
+                                List<Picture> RecursivedisplaypictureList = GetDisplayPictures(prevPicture.Time - 1, prevPicture.Time);
                                 RecursivedisplaypictureList.Sort(Picture.TimeComparison);
                                 newPicture = RecursivedisplaypictureList.Last();
                             }
@@ -543,7 +543,7 @@ namespace Phistory {
                 long columnBegin = (oldPicture.Time / columnWidth) * columnWidth - 1;
                 Picture prevPicture = Manager.GetPrevPicture(columnBegin / 10000);
                 if (prevPicture != null) {
-                    List<Picture> RecursivedisplaypictureList = GetDisplayPictures(prevPicture.Time, prevPicture.Time - 1);
+                    List<Picture> RecursivedisplaypictureList = GetDisplayPictures(prevPicture.Time - 1, prevPicture.Time);
                     RecursivedisplaypictureList.Sort(Picture.TimeComparison);
                     newPicture = RecursivedisplaypictureList.Last();
                 }

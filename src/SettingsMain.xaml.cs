@@ -18,6 +18,7 @@ namespace Phistory {
 
         System.Windows.Media.Color foreground;
         System.Windows.Media.Color background;
+        bool checkUpdate;
 
 	public SettingsMain() {
             this.InitializeComponent();
@@ -75,6 +76,8 @@ namespace Phistory {
 	    // save date setting
 	    string dateString = cbDate.SelectedItem as string;
 	    Phistory.Properties.Settings.Default.dateFormat = (string)dateString;	    
+	    // save update check setting
+	    Phistory.Properties.Settings.Default.checkUpdate = this.checkUpdate;
 	    // save language setting
 	    CultureInfo selectedCulture = cbCulture.SelectedItem as CultureInfo;
 	    // Throws if no culture is selected, since the "as" cast leaves selectedCulture null.
@@ -89,8 +92,7 @@ namespace Phistory {
 	    Thread thread = new Thread(app.PictureManager.Synchronize);
 	    thread.Start();
 	    
-            // Save runs last so that every value set above, including those from the checkbox
-            // handlers, is persisted together.
+            // Save runs last so that every value set above is persisted together.
             Phistory.Properties.Settings.Default.Save();
         }
 
@@ -175,15 +177,15 @@ namespace Phistory {
 
 	
 	/// <summary>
-	/// Checked and Unchecked fire when the constructor sets IsChecked, and the value then only
-	/// takes effect on Save when OK is pressed.
+	/// Checked and Unchecked fire when the constructor sets IsChecked; the value is kept here and
+	/// only written to the settings when OK is pressed.
 	/// </summary>
 	private void checkBoxCheckUpdate_Checked(object sender, RoutedEventArgs e) {
-	    Phistory.Properties.Settings.Default.checkUpdate = true;
+	    this.checkUpdate = true;
 	}
 
 	private void checkBoxCheckUpdate_Unchecked(object sender, RoutedEventArgs e) {
-	    Phistory.Properties.Settings.Default.checkUpdate = false;
+	    this.checkUpdate = false;
 	}
 	
 	private void labelHomeURL_MouseLeftButtonUp(object sender, MouseButtonEventArgs e) {

@@ -58,6 +58,7 @@ namespace Phistory
             catch (Exception ex)
             {
                 System.Console.WriteLine(ex.StackTrace);
+                MessageBox.Show(ex.Message);
             }
         }
 
