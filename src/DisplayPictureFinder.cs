@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
@@ -27,7 +28,7 @@ namespace Phistory {
         public void Find() {
             // Blocks are queried in the coarser unit, while the picture search below uses the
             // block bounds as returned.
-            List<DisplayBlock> displayBlocks = PictureCanvas.GetDisplayBlocks(BackGroundBegin / 10000, BackGroundEnd / 10000);
+            List<DisplayBlock> displayBlocks = PictureCanvas.GetDisplayBlocks(BackGroundBegin / TimeSpan.TicksPerMillisecond, BackGroundEnd / TimeSpan.TicksPerMillisecond);
             List<Picture> displayPictures;
             if (displayBlocks.Count != 0) {
                 displayPictures = PictureCanvas.GetDisplayPictures(displayBlocks.First().Begin, displayBlocks.Last().End);

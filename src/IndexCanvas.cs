@@ -137,12 +137,11 @@ namespace Phistory
 					texts = "HH:mm:ss";
 					if (scale < 500000)
 					{
-						// 5 seconds in ticks: 5 * 10,000,000.
-						step = 5 * 10 * 1000 * 1000;
+						step = 5 * TimeSpan.TicksPerSecond;
 					}
 					else if (scale < 2000000)
 					{
-						step = 20 * 10 * 1000 * 1000;
+						step = 20 * TimeSpan.TicksPerSecond;
 					}
 				}
 				else if (scale < 360000000L)
@@ -150,37 +149,36 @@ namespace Phistory
 					texts = "HH:mm";
 					if (scale < 6000000)
 					{
-						step = 60 * 10 * 1000 * 1000;
+						step = TimeSpan.TicksPerMinute;
 					}
 					else if (scale < 30000000)
 					{
-						step = 5L * 60 * 10 * 1000 * 1000;
+						step = 5 * TimeSpan.TicksPerMinute;
 					}
 					else if (scale < 120000000)
 					{
-						step = 20L * 60 * 10 * 1000 * 1000;
+						step = 20 * TimeSpan.TicksPerMinute;
 					}
 					else if (scale < 360000000)
 					{
-						step = 60L * 60 * 10 * 1000 * 1000;
+						step = TimeSpan.TicksPerHour;
 					}
 				}
 				else if (scale < 2160000000L)
 				{
 					texts = "dd HH:mm";
-					step = 6L * 60 * 60 * 10 * 1000 * 1000;
+					step = 6 * TimeSpan.TicksPerHour;
 				}
 				else
 				{
 					texts = Util.GetMonthDateString();
 					if (scale < 8640000000L)
 					{
-						// One day in ticks; the other step, 2,592,000,000,000, is 30 days.
-						step = 864000000000L;
+						step = TimeSpan.TicksPerDay;
 					}
 					else
 					{
-						step = 2592000000000L;
+						step = 30 * TimeSpan.TicksPerDay;
 					}
 				}
 
@@ -197,7 +195,7 @@ namespace Phistory
 			{
 				/* weekday */
 				texts = Util.GetMonthDateString();
-				step = 864000000000L;
+				step = TimeSpan.TicksPerDay;
 				for (Int32 i = 0; i < (Int32)((end - begin) / step) + 2; ++i)
 				{
 					DateTime dt = new DateTime(begin - (begin % step) + (i * step));

@@ -127,9 +127,9 @@ namespace Phistory
             // available height.
             VerticalPosition = (float)Util.RandomGenerator.NextDouble();
             OriginalPath = originalPath;
-            // The cluster node gets the time divided by 10000 using integer division. For example,
-            // 1234567890 becomes 123456.
-            ClusterNode = new ClusterNode<Picture>(time / 10000, this);
+            // The cluster node is keyed by the time in whole milliseconds. For example, 1234567890
+            // ticks become 123456.
+            ClusterNode = new ClusterNode<Picture>(time / TimeSpan.TicksPerMillisecond, this);
             OriginalWidth = imageWidth;
             OriginalHeight = imageHeight;
             this._IsStared = false;

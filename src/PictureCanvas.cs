@@ -136,10 +136,9 @@ namespace Phistory {
             int firstClassNum = limitForThisRow * 3 / 4;
             int oddNum = (limitForThisRow - firstClassNum + 1) / 2;
             for (long tI = columnTimeBegin; tI < columnTimeEnd; tI += columnWidth) {
-                // Manager queries take times divided by 10000, while column bounds here are in the
-                // finer unit.
-                int count = Manager.Count((tI) / 10000, (tI + columnWidth) / 10000);
-                List<Picture> list = Manager.Get((tI) / 10000, (tI + columnWidth) / 10000, limitForThisRow);
+                // Manager queries take milliseconds, while column bounds here are in ticks.
+                int count = Manager.Count(tI / TimeSpan.TicksPerMillisecond, (tI + columnWidth) / TimeSpan.TicksPerMillisecond);
+                List<Picture> list = Manager.Get(tI / TimeSpan.TicksPerMillisecond, (tI + columnWidth) / TimeSpan.TicksPerMillisecond, limitForThisRow);
                 bool biggerThanLimit;
                 if (count > limitForThisRow) {
                     biggerThanLimit = true;
@@ -160,7 +159,7 @@ namespace Phistory {
                                 picture.DisplayOpacity = THIRD_CLASS_OPACITY;
                             }
                         } else {
-                            picture.DisplayOpacity = 1.0;
+                            picture.DisplayOpacity = FIRST_CLASS_OPACITY;
                         }
                         retPictures.Add(picture);
                     }
@@ -294,7 +293,7 @@ namespace Phistory {
                             // above every unstarred one.
                             Panel.SetZIndex(image, DisplayPictures.Count + indexBase);
                             indexBase--;
-                            image.Opacity = 1.0;
+                            image.Opacity = FIRST_CLASS_OPACITY;
                         } else {
                             Panel.SetZIndex(image, indexBase);
                             indexBase--;
@@ -411,7 +410,7 @@ namespace Phistory {
                     // With Ctrl held, the step goes to the next picture overall, ignoring what the
                     // timeline currently displays.
                     if (((int)e.KeyboardDevice.Modifiers & (int)ModifierKeys.Control) > 0) {
-                        newPicture = Manager.GetNextPicture(oldPicture.Time / 10000);
+                        newPicture = Manager.GetNextPicture(oldPicture.Time / TimeSpan.TicksPerMillisecond);
                     } else {
                         // BinarySearch needs a time-ordered list, while rendering leaves it sorted
                         // by priority.
@@ -430,7 +429,7 @@ namespace Phistory {
                             // starts just past its column so the next visible column's earliest
                             // displayed picture is chosen.
                             long columnEnd = (oldPicture.Time / columnWidth + 1) * columnWidth + 1;
-                            Picture nextPicture = Manager.GetNextPicture(columnEnd / 10000);
+                            Picture nextPicture = Manager.GetNextPicture(columnEnd / TimeSpan.TicksPerMillisecond);
                             if (nextPicture != null) {
 
                                 List<Picture> RecursivedisplaypictureList = GetDisplayPictures(nextPicture.Time, nextPicture.Time + 1);
@@ -451,7 +450,7 @@ namespace Phistory {
                     Picture oldPicture = modalShadeCanvas.Image.SourcePicture;
                     Picture newPicture = null;
                     if (((int)e.KeyboardDevice.Modifiers & (int)ModifierKeys.Control) > 0) {
-                        newPicture = Manager.GetPrevPicture(oldPicture.Time / 10000);
+                        newPicture = Manager.GetPrevPicture(oldPicture.Time / TimeSpan.TicksPerMillisecond);
                     } else {
                         DisplayPictures.Sort(Picture.TimeComparison);
                         int index = this.DisplayPictures.BinarySearch(oldPicture);
@@ -469,7 +468,7 @@ namespace Phistory {
                             // One tick before the column start, so the search finds the previous
                             // column.
                             long columnBegin = (oldPicture.Time / columnWidth) * columnWidth - 1;
-                            Picture prevPicture = Manager.GetPrevPicture(columnBegin / 10000);
+                            Picture prevPicture = Manager.GetPrevPicture(columnBegin / TimeSpan.TicksPerMillisecond);
                             if (prevPicture != null) {
 
                                 List<Picture> RecursivedisplaypictureList = GetDisplayPictures(prevPicture.Time - 1, prevPicture.Time);
@@ -513,7 +512,7 @@ namespace Phistory {
             } else {
                 long columnWidth = this.GetColumnWidth();
                 long columnEnd = (oldPicture.Time / columnWidth + 1) * columnWidth + 1;
-                Picture nextPicture = Manager.GetNextPicture(columnEnd / 10000);
+                Picture nextPicture = Manager.GetNextPicture(columnEnd / TimeSpan.TicksPerMillisecond);
                 if (nextPicture != null) {
 
                     List<Picture> RecursivedisplaypictureList = GetDisplayPictures(nextPicture.Time, nextPicture.Time + 1);
@@ -541,7 +540,7 @@ namespace Phistory {
             } else {
                 long columnWidth = this.GetColumnWidth();
                 long columnBegin = (oldPicture.Time / columnWidth) * columnWidth - 1;
-                Picture prevPicture = Manager.GetPrevPicture(columnBegin / 10000);
+                Picture prevPicture = Manager.GetPrevPicture(columnBegin / TimeSpan.TicksPerMillisecond);
                 if (prevPicture != null) {
                     List<Picture> RecursivedisplaypictureList = GetDisplayPictures(prevPicture.Time - 1, prevPicture.Time);
                     RecursivedisplaypictureList.Sort(Picture.TimeComparison);
@@ -555,7 +554,7 @@ namespace Phistory {
         }
         private void OnModalPrevPictureRequested(object sender, EventArgs args) {
             Picture oldPicture = (Picture)sender;
-            Picture newPicture = Manager.GetPrevPicture(oldPicture.Time / 10000);
+            Picture newPicture = Manager.GetPrevPicture(oldPicture.Time / TimeSpan.TicksPerMillisecond);
             if (newPicture != null) {
                 modalShadeCanvas.Image = newPicture.GetPhImage(ThumbnailSize.THUMB_SIZE_L, Util.DoNothing, Util.DoNothing);
                 TimeScaleUpdateRequested(this, new TimeScaleUpdateRequestArgs(newPicture.Time - oldPicture.Time, 0));
@@ -563,7 +562,7 @@ namespace Phistory {
         }
         private void OnModalNextPictureRequested(object sender, EventArgs args) {
             Picture oldPicture = (Picture)sender;
-            Picture newPicture = Manager.GetNextPicture(oldPicture.Time / 10000);
+            Picture newPicture = Manager.GetNextPicture(oldPicture.Time / TimeSpan.TicksPerMillisecond);
             if (newPicture != null) {
                 modalShadeCanvas.Image = newPicture.GetPhImage(ThumbnailSize.THUMB_SIZE_L, Util.DoNothing, Util.DoNothing);
                 TimeScaleUpdateRequested(this, new TimeScaleUpdateRequestArgs(newPicture.Time - oldPicture.Time, 0));
