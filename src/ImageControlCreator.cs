@@ -132,13 +132,12 @@ namespace Phistory
                                 // The full decode makes the large thumbnail from the original, the
                                 // medium one from the large, and the small one from the medium.
                                 // Rotation is applied only once, at the large step.
-                                MemoryStream baos = new MemoryStream();
                                 Bitmap originalBitmap1 = new Bitmap(OriginalPath.ToLower());
                                 Bitmap LargeThumbBitmap = CreateThumbnail(originalBitmap1, ThumbnailSize.THUMB_SIZE_L, Angle);
                                 // Disposing the original releases the file.
                                 originalBitmap1.Dispose();
 
-                                baos = new MemoryStream();
+                                MemoryStream baos = new MemoryStream();
                                 LargeThumbBitmap.Save(baos, ImageFormat.Jpeg);
                                 byte[] largeThumbBytes = baos.ToArray();
                                 ThumbStore.Add(OriginalPath.ToLower() + "/" + Angle + "/" + ThumbnailSize.THUMB_SIZE_L, largeThumbBytes);
@@ -154,7 +153,7 @@ namespace Phistory
                                 baos = new MemoryStream();
                                 MiddleThumbBitmap.Save(baos, ImageFormat.Jpeg);
                                 byte[] middleThumgBytes = baos.ToArray();
-                                ThumbStore.Add(OriginalPath.ToLower() + "/" + Angle + "/" + ThumbnailSize.THUMB_SIZE_M, baos.ToArray());
+                                ThumbStore.Add(OriginalPath.ToLower() + "/" + Angle + "/" + ThumbnailSize.THUMB_SIZE_M, middleThumgBytes);
                                 baos.Close();
                                 if (Size == ThumbnailSize.THUMB_SIZE_M)
                                 {
@@ -169,7 +168,7 @@ namespace Phistory
                                     SmallThumbBitmap.Save(baos, ImageFormat.Jpeg);
                                     SmallThumbBitmap.Dispose();
                                     byte[] smallThumgBytes = baos.ToArray();
-                                    ThumbStore.Add(OriginalPath.ToLower() + "/" + Angle + "/" + ThumbnailSize.THUMB_SIZE_S, baos.ToArray());
+                                    ThumbStore.Add(OriginalPath.ToLower() + "/" + Angle + "/" + ThumbnailSize.THUMB_SIZE_S, smallThumgBytes);
                                     baos.Close();
                                     if (Size == ThumbnailSize.THUMB_SIZE_S)
                                     {

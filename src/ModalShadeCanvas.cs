@@ -44,26 +44,16 @@ namespace Phistory
             // A high Z order keeps the buttons above the picture, which sits at Z 0.
             Panel.SetZIndex(buttonGrid, 1000);
             SetBottom(buttonGrid, 5);
-            ColumnDefinition cd00 = new ColumnDefinition();
-            ColumnDefinition cd01 = new ColumnDefinition();
-            ColumnDefinition cd02 = new ColumnDefinition();
-            ColumnDefinition cd03 = new ColumnDefinition();
-            ColumnDefinition cd04 = new ColumnDefinition();
-            ColumnDefinition cd05 = new ColumnDefinition();
-            ColumnDefinition cd06 = new ColumnDefinition();
-            ColumnDefinition cd07 = new ColumnDefinition();
-            ColumnDefinition cd08 = new ColumnDefinition();
-            RowDefinition rd0 = new RowDefinition();
-            buttonGrid.ColumnDefinitions.Add(cd00);
-            buttonGrid.ColumnDefinitions.Add(cd01);
-            buttonGrid.ColumnDefinitions.Add(cd02);
-            buttonGrid.ColumnDefinitions.Add(cd03);
-            buttonGrid.ColumnDefinitions.Add(cd04);
-            buttonGrid.ColumnDefinitions.Add(cd05);
-            buttonGrid.ColumnDefinitions.Add(cd06);
-            buttonGrid.ColumnDefinitions.Add(cd07);
-            buttonGrid.ColumnDefinitions.Add(cd08);
-            buttonGrid.RowDefinitions.Add(rd0);
+            buttonGrid.ColumnDefinitions.Add(new ColumnDefinition());
+            buttonGrid.ColumnDefinitions.Add(new ColumnDefinition());
+            buttonGrid.ColumnDefinitions.Add(new ColumnDefinition());
+            buttonGrid.ColumnDefinitions.Add(new ColumnDefinition());
+            buttonGrid.ColumnDefinitions.Add(new ColumnDefinition());
+            buttonGrid.ColumnDefinitions.Add(new ColumnDefinition());
+            buttonGrid.ColumnDefinitions.Add(new ColumnDefinition());
+            buttonGrid.ColumnDefinitions.Add(new ColumnDefinition());
+            buttonGrid.ColumnDefinitions.Add(new ColumnDefinition());
+            buttonGrid.RowDefinitions.Add(new RowDefinition());
 
             StarButton = new ImageButton();
             // Buttons do not take focus, so clicking them leaves focus on the panel.
@@ -329,13 +319,13 @@ namespace Phistory
                 // keeps its relative place; e.g. width 800 to 1200 gives 1.5, moving Left 100 to
                 // 150 and a 400-wide picture to 600. A previous size of zero gives an infinite
                 // ratio.
-                ratioWidth = (double)sizeInfo.NewSize.Width / (double)sizeInfo.PreviousSize.Width;
-                ratioHeight = (double)sizeInfo.NewSize.Height / (double)sizeInfo.PreviousSize.Height;
+                ratioWidth = sizeInfo.NewSize.Width / sizeInfo.PreviousSize.Width;
+                ratioHeight = sizeInfo.NewSize.Height / sizeInfo.PreviousSize.Height;
 
                 SetTop(_image, GetTop(_image) * ratioHeight);
                 SetLeft(_image, GetLeft(_image) * ratioWidth);
-                _image.Width = (double)_image.Width * ratioWidth;
-                _image.Height = (double)_image.Height * ratioHeight;
+                _image.Width = _image.Width * ratioWidth;
+                _image.Height = _image.Height * ratioHeight;
             }
         }
 

@@ -409,7 +409,7 @@ namespace Phistory {
                     Picture newPicture = null;
                     // With Ctrl held, the step goes to the next picture overall, ignoring what the
                     // timeline currently displays.
-                    if (((int)e.KeyboardDevice.Modifiers & (int)ModifierKeys.Control) > 0) {
+                    if ((e.KeyboardDevice.Modifiers & ModifierKeys.Control) > 0) {
                         newPicture = Manager.GetNextPicture(oldPicture.Time / TimeSpan.TicksPerMillisecond);
                     } else {
                         // BinarySearch needs a time-ordered list, while rendering leaves it sorted
@@ -449,7 +449,7 @@ namespace Phistory {
 
                     Picture oldPicture = modalShadeCanvas.Image.SourcePicture;
                     Picture newPicture = null;
-                    if (((int)e.KeyboardDevice.Modifiers & (int)ModifierKeys.Control) > 0) {
+                    if ((e.KeyboardDevice.Modifiers & ModifierKeys.Control) > 0) {
                         newPicture = Manager.GetPrevPicture(oldPicture.Time / TimeSpan.TicksPerMillisecond);
                     } else {
                         DisplayPictures.Sort(Picture.TimeComparison);

@@ -358,7 +358,6 @@ namespace Phistory
 
 		private void OnPictureAngleChanged(Object sender, EventArgs args)
 		{
-			Picture picture = (Picture)sender;
 			this.AngleChanged(sender, new EventArgs());
 		}
 

@@ -74,8 +74,7 @@ namespace Phistory {
 	    Phistory.Properties.Settings.Default.foreground = (this.foreground.R << 16) + (this.foreground.G << 8) + this.foreground.B;
 	    Phistory.Properties.Settings.Default.background = (this.background.R << 16) + (this.background.G << 8) + this.background.B;
 	    // save date setting
-	    string dateString = cbDate.SelectedItem as string;
-	    Phistory.Properties.Settings.Default.dateFormat = (string)dateString;	    
+	    Phistory.Properties.Settings.Default.dateFormat = cbDate.SelectedItem as string;
 	    // save update check setting
 	    Phistory.Properties.Settings.Default.checkUpdate = this.checkUpdate;
 	    // save language setting
