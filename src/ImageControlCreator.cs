@@ -132,10 +132,10 @@ namespace Phistory
                                 // The full decode makes the large thumbnail from the original, the
                                 // medium one from the large, and the small one from the medium.
                                 // Rotation is applied only once, at the large step.
-                                Bitmap originalBitmap1 = new Bitmap(OriginalPath.ToLower());
-                                Bitmap LargeThumbBitmap = CreateThumbnail(originalBitmap1, ThumbnailSize.THUMB_SIZE_L, Angle);
+                                Bitmap fileBitmap = new Bitmap(OriginalPath.ToLower());
+                                Bitmap LargeThumbBitmap = CreateThumbnail(fileBitmap, ThumbnailSize.THUMB_SIZE_L, Angle);
                                 // Disposing the original releases the file.
-                                originalBitmap1.Dispose();
+                                fileBitmap.Dispose();
 
                                 MemoryStream baos = new MemoryStream();
                                 LargeThumbBitmap.Save(baos, ImageFormat.Jpeg);
@@ -152,12 +152,12 @@ namespace Phistory
                                 LargeThumbBitmap.Dispose();
                                 baos = new MemoryStream();
                                 MiddleThumbBitmap.Save(baos, ImageFormat.Jpeg);
-                                byte[] middleThumgBytes = baos.ToArray();
-                                ThumbStore.Add(OriginalPath.ToLower() + "/" + Angle + "/" + ThumbnailSize.THUMB_SIZE_M, middleThumgBytes);
+                                byte[] middleThumbBytes = baos.ToArray();
+                                ThumbStore.Add(OriginalPath.ToLower() + "/" + Angle + "/" + ThumbnailSize.THUMB_SIZE_M, middleThumbBytes);
                                 baos.Close();
                                 if (Size == ThumbnailSize.THUMB_SIZE_M)
                                 {
-                                    thumbBytes = middleThumgBytes;
+                                    thumbBytes = middleThumbBytes;
                                 }
 
                                 // The small thumbnail is skipped if one is already stored.
@@ -167,12 +167,12 @@ namespace Phistory
                                     baos = new MemoryStream();
                                     SmallThumbBitmap.Save(baos, ImageFormat.Jpeg);
                                     SmallThumbBitmap.Dispose();
-                                    byte[] smallThumgBytes = baos.ToArray();
-                                    ThumbStore.Add(OriginalPath.ToLower() + "/" + Angle + "/" + ThumbnailSize.THUMB_SIZE_S, smallThumgBytes);
+                                    byte[] smallThumbBytes = baos.ToArray();
+                                    ThumbStore.Add(OriginalPath.ToLower() + "/" + Angle + "/" + ThumbnailSize.THUMB_SIZE_S, smallThumbBytes);
                                     baos.Close();
                                     if (Size == ThumbnailSize.THUMB_SIZE_S)
                                     {
-                                        thumbBytes = smallThumgBytes;
+                                        thumbBytes = smallThumbBytes;
                                     }
                                 }
                                 MiddleThumbBitmap.Dispose();

@@ -125,7 +125,7 @@ namespace Phistory
 		private List<Index> GetIndices(Int64 begin, Int64 end, Int64 scale)
 		{
 			List<Index> indices = new List<Index>();
-			String texts;
+			String format;
 			Int64 step = 0;
 			// Scale thresholds are ticks per pixel; 10,000,000 ticks is one second, so 2,000,000
 			// means 0.2 s per pixel.
@@ -134,7 +134,7 @@ namespace Phistory
 				/* days / hours / mins / seconds */
 				if (scale < 2000000L)
 				{
-					texts = "HH:mm:ss";
+					format = "HH:mm:ss";
 					if (scale < 500000)
 					{
 						step = 5 * TimeSpan.TicksPerSecond;
@@ -146,7 +146,7 @@ namespace Phistory
 				}
 				else if (scale < 360000000L)
 				{
-					texts = "HH:mm";
+					format = "HH:mm";
 					if (scale < 6000000)
 					{
 						step = TimeSpan.TicksPerMinute;
@@ -166,12 +166,12 @@ namespace Phistory
 				}
 				else if (scale < 2160000000L)
 				{
-					texts = "dd HH:mm";
+					format = "dd HH:mm";
 					step = 6 * TimeSpan.TicksPerHour;
 				}
 				else
 				{
-					texts = Util.GetMonthDateString();
+					format = Util.GetMonthDateString();
 					if (scale < 8640000000L)
 					{
 						step = TimeSpan.TicksPerDay;
@@ -187,14 +187,14 @@ namespace Phistory
 				for (Int32 i = 0; i < (Int32)((end - begin) / step) + 2; ++i)
 				{
 					DateTime dt = new DateTime(begin - (begin % step) + (i * step));
-					Index index = new Index(dt.Ticks, dt.ToString(texts));
+					Index index = new Index(dt.Ticks, dt.ToString(format));
 					indices.Add(index);
 				}
 			}
 			else if (scale < 60480000000L)
 			{
 				/* weekday */
-				texts = Util.GetMonthDateString();
+				format = Util.GetMonthDateString();
 				step = TimeSpan.TicksPerDay;
 				for (Int32 i = 0; i < (Int32)((end - begin) / step) + 2; ++i)
 				{
@@ -202,7 +202,7 @@ namespace Phistory
 					// Walks day by day but labels only Sundays, one per week.
 					if (dt.DayOfWeek == DayOfWeek.Sunday)
 					{
-						Index index = new Index(dt.Ticks, dt.ToString(texts));
+						Index index = new Index(dt.Ticks, dt.ToString(format));
 						indices.Add(index);
 					}
 				}
@@ -210,7 +210,7 @@ namespace Phistory
 			else if (scale < 725760000000L)
 			{
 				/* month */
-				texts = Util.GetYearMonthString();
+				format = Util.GetYearMonthString();
 				DateTime dt = new DateTime(begin);
 				dt = dt.AddDays(1 - dt.Day);
 				dt = dt.AddHours(-dt.Hour);
@@ -219,7 +219,7 @@ namespace Phistory
 				dt = dt.AddMilliseconds(-dt.Millisecond);
 				while (dt.Ticks < end)
 				{
-					Index index = new Index(dt.Ticks, dt.ToString(texts));
+					Index index = new Index(dt.Ticks, dt.ToString(format));
 					if (scale < 241920000000L)
 					{
 						indices.Add(index);
@@ -234,7 +234,7 @@ namespace Phistory
 			else
 			{
 				/* year */
-				texts = "yyyy";
+				format = "yyyy";
 				DateTime dt = new DateTime(begin);
 				dt = dt.AddMonths(-dt.Month + 1);
 				dt = dt.AddDays(1 - dt.Day);
@@ -244,7 +244,7 @@ namespace Phistory
 				dt = dt.AddMilliseconds(-dt.Millisecond);
 				while (dt.Ticks < end)
 				{
-					Index index = new Index(dt.Ticks, dt.ToString(texts));
+					Index index = new Index(dt.Ticks, dt.ToString(format));
 					if (scale < 3153600000000L)
 					{
 						indices.Add(index);

@@ -135,10 +135,10 @@ namespace Phistory {
             // 1 faint.
             int firstClassNum = limitForThisRow * 3 / 4;
             int oddNum = (limitForThisRow - firstClassNum + 1) / 2;
-            for (long tI = columnTimeBegin; tI < columnTimeEnd; tI += columnWidth) {
+            for (long columnTime = columnTimeBegin; columnTime < columnTimeEnd; columnTime += columnWidth) {
                 // Manager queries take milliseconds, while column bounds here are in ticks.
-                int count = Manager.Count(tI / TimeSpan.TicksPerMillisecond, (tI + columnWidth) / TimeSpan.TicksPerMillisecond);
-                List<Picture> list = Manager.Get(tI / TimeSpan.TicksPerMillisecond, (tI + columnWidth) / TimeSpan.TicksPerMillisecond, limitForThisRow);
+                int count = Manager.Count(columnTime / TimeSpan.TicksPerMillisecond, (columnTime + columnWidth) / TimeSpan.TicksPerMillisecond);
+                List<Picture> list = Manager.Get(columnTime / TimeSpan.TicksPerMillisecond, (columnTime + columnWidth) / TimeSpan.TicksPerMillisecond, limitForThisRow);
                 bool biggerThanLimit;
                 if (count > limitForThisRow) {
                     biggerThanLimit = true;
@@ -432,9 +432,9 @@ namespace Phistory {
                             Picture nextPicture = Manager.GetNextPicture(columnEnd / TimeSpan.TicksPerMillisecond);
                             if (nextPicture != null) {
 
-                                List<Picture> RecursivedisplaypictureList = GetDisplayPictures(nextPicture.Time, nextPicture.Time + 1);
-                                RecursivedisplaypictureList.Sort(Picture.TimeComparison);
-                                newPicture = RecursivedisplaypictureList.First();
+                                List<Picture> neighbourPictures = GetDisplayPictures(nextPicture.Time, nextPicture.Time + 1);
+                                neighbourPictures.Sort(Picture.TimeComparison);
+                                newPicture = neighbourPictures.First();
                             }
                         }
                     }
@@ -471,9 +471,9 @@ namespace Phistory {
                             Picture prevPicture = Manager.GetPrevPicture(columnBegin / TimeSpan.TicksPerMillisecond);
                             if (prevPicture != null) {
 
-                                List<Picture> RecursivedisplaypictureList = GetDisplayPictures(prevPicture.Time - 1, prevPicture.Time);
-                                RecursivedisplaypictureList.Sort(Picture.TimeComparison);
-                                newPicture = RecursivedisplaypictureList.Last();
+                                List<Picture> neighbourPictures = GetDisplayPictures(prevPicture.Time - 1, prevPicture.Time);
+                                neighbourPictures.Sort(Picture.TimeComparison);
+                                newPicture = neighbourPictures.Last();
                             }
                         }
                     }
@@ -515,9 +515,9 @@ namespace Phistory {
                 Picture nextPicture = Manager.GetNextPicture(columnEnd / TimeSpan.TicksPerMillisecond);
                 if (nextPicture != null) {
 
-                    List<Picture> RecursivedisplaypictureList = GetDisplayPictures(nextPicture.Time, nextPicture.Time + 1);
-                    RecursivedisplaypictureList.Sort(Picture.TimeComparison);
-                    newPicture = RecursivedisplaypictureList.First();
+                    List<Picture> neighbourPictures = GetDisplayPictures(nextPicture.Time, nextPicture.Time + 1);
+                    neighbourPictures.Sort(Picture.TimeComparison);
+                    newPicture = neighbourPictures.First();
                 }
             }
             if (newPicture != null) {
@@ -542,9 +542,9 @@ namespace Phistory {
                 long columnBegin = (oldPicture.Time / columnWidth) * columnWidth - 1;
                 Picture prevPicture = Manager.GetPrevPicture(columnBegin / TimeSpan.TicksPerMillisecond);
                 if (prevPicture != null) {
-                    List<Picture> RecursivedisplaypictureList = GetDisplayPictures(prevPicture.Time - 1, prevPicture.Time);
-                    RecursivedisplaypictureList.Sort(Picture.TimeComparison);
-                    newPicture = RecursivedisplaypictureList.Last();
+                    List<Picture> neighbourPictures = GetDisplayPictures(prevPicture.Time - 1, prevPicture.Time);
+                    neighbourPictures.Sort(Picture.TimeComparison);
+                    newPicture = neighbourPictures.Last();
                 }
             }
             if (newPicture != null) {

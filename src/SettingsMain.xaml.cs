@@ -194,9 +194,9 @@ namespace Phistory {
 	
 	private void buttonCheckUpdate_Click(object sender, RoutedEventArgs e) {
 	    // A null result means no newer version was reported.
-	    string hver = Util.CheckLatestVersion();
-	    if (hver != null) {
-		NotifyUpdateWindow win = new NotifyUpdateWindow(hver, Util.GetVersionString());
+	    string latestVer = Util.CheckLatestVersion();
+	    if (latestVer != null) {
+		NotifyUpdateWindow win = new NotifyUpdateWindow(latestVer, Util.GetVersionString());
 		win.Owner = this;
 		// A manual check hides the "never check" option, which belongs to the startup prompt.
 		win.checkBoxNeverCheckUpdate.Visibility = Visibility.Hidden;

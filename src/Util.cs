@@ -129,7 +129,7 @@ namespace Phistory
             MinExifData minExifData = new MinExifData();
 
             // Exif SubIFD offset
-            int fileChangeOffset = 0;
+            int exifIfdOffset = 0;
 
             // IFD内の各EXIF情報格納部から、Orientation、EXIF Offsetを取得する。
             for (int i = 0; i < ifdEntries; i++)
@@ -139,7 +139,7 @@ namespace Phistory
                 {
                     int dataFormatNum = ReadInt(bytes, tiffHeaderOffset + 2 + 12 * i + 2, 2, isLittleEndian);
                     int componentBytes = dataFormat2ComponentBytes(dataFormatNum);
-                    fileChangeOffset = ReadInt(bytes, tiffHeaderOffset + 2 + 12 * i + 8, componentBytes, isLittleEndian) + exifStartPosition + 10;
+                    exifIfdOffset = ReadInt(bytes, tiffHeaderOffset + 2 + 12 * i + 8, componentBytes, isLittleEndian) + exifStartPosition + 10;
                 }
                 else if (tagNum == 274)// 0x112
                 {
@@ -150,40 +150,40 @@ namespace Phistory
             }
 
             // Exif Offset取得できなかったら(値が0の場合)、nullを返し、処理を終了する。
-            if (fileChangeOffset == 0)
+            if (exifIfdOffset == 0)
             {
                 return null;
             }
 
-            int exifEntries = ReadInt(bytes, fileChangeOffset, 2, isLittleEndian);
+            int exifEntries = ReadInt(bytes, exifIfdOffset, 2, isLittleEndian);
             for (int i = 0; i < exifEntries; i++)
             {
-                int tagNum = ReadInt(bytes, fileChangeOffset + 2 + 12 * i, 2, isLittleEndian);
+                int tagNum = ReadInt(bytes, exifIfdOffset + 2 + 12 * i, 2, isLittleEndian);
                 if (tagNum == 36867)// 0x9003
                 {
-                    int changeDateOffset = ReadInt(bytes, fileChangeOffset + 2 + 12 * i + 8, 4, isLittleEndian) + exifStartPosition + 10;
-                    if (changeDateOffset == 0)
+                    int dateTimeOriginalOffset = ReadInt(bytes, exifIfdOffset + 2 + 12 * i + 8, 4, isLittleEndian) + exifStartPosition + 10;
+                    if (dateTimeOriginalOffset == 0)
                     {
                         return null;
                     }
                     StringBuilder sb = new StringBuilder();
                     for (int j = 0; j < 20; j++)
                     {
-                        sb.Append((Char)bytes[changeDateOffset + j]);
+                        sb.Append((Char)bytes[dateTimeOriginalOffset + j]);
                     }
                     minExifData.DateTime = sb.ToString();
                 }
                 else if (tagNum == 40962)// 0xA002
                 {
-                    int dataFormatNum = ReadInt(bytes, fileChangeOffset + 2 + 12 * i + 2, 2, isLittleEndian);
+                    int dataFormatNum = ReadInt(bytes, exifIfdOffset + 2 + 12 * i + 2, 2, isLittleEndian);
                     int componentBytes = dataFormat2ComponentBytes(dataFormatNum);
-                    minExifData.ImageWidth = ReadInt(bytes, fileChangeOffset + 2 + 12 * i + 8, componentBytes, isLittleEndian);
+                    minExifData.ImageWidth = ReadInt(bytes, exifIfdOffset + 2 + 12 * i + 8, componentBytes, isLittleEndian);
                 }
                 else if (tagNum == 40963)// 0xA003
                 {
-                    int dataFormatNum = ReadInt(bytes, fileChangeOffset + 2 + 12 * i + 2, 2, isLittleEndian);
+                    int dataFormatNum = ReadInt(bytes, exifIfdOffset + 2 + 12 * i + 2, 2, isLittleEndian);
                     int componentBytes = dataFormat2ComponentBytes(dataFormatNum);
-                    minExifData.ImageHeight = ReadInt(bytes, fileChangeOffset + 2 + 12 * i + 8, componentBytes, isLittleEndian);
+                    minExifData.ImageHeight = ReadInt(bytes, exifIfdOffset + 2 + 12 * i + 8, componentBytes, isLittleEndian);
                 }
 
                 if (minExifData.IsBasicInfoFilled())
@@ -215,8 +215,8 @@ namespace Phistory
             {
                 // タイルモードではサムネイルも付与する
                 // 次のIFD(サムネイルの情報)
-                int thum_ifdEntries = ReadInt(bytes, tiffHeaderOffset + 2 + 12 * ifdEntries, 4, isLittleEndian) + exifStartPosition + 10;
-                if (thum_ifdEntries == exifStartPosition + 10)
+                int thumbIfdOffset = ReadInt(bytes, tiffHeaderOffset + 2 + 12 * ifdEntries, 4, isLittleEndian) + exifStartPosition + 10;
+                if (thumbIfdOffset == exifStartPosition + 10)
                 {
                     return minExifData;
                 }
@@ -229,25 +229,25 @@ namespace Phistory
                 int imageStart = 0;
                 // EXIF内に入っているサムネイルの大きさ
                 int thumbDataLength = 0;
-                int thum_count = ReadInt(bytes, thum_ifdEntries, 2, isLittleEndian);
+                int thum_count = ReadInt(bytes, thumbIfdOffset, 2, isLittleEndian);
                 for (int j = 0; j < thum_count; j++)
                 {
-                    int thum_tagNum = ReadInt(bytes, thum_ifdEntries + 2 + 12 * j, 2, isLittleEndian);
+                    int thum_tagNum = ReadInt(bytes, thumbIfdOffset + 2 + 12 * j, 2, isLittleEndian);
                     if (thum_tagNum == 256)// 0x100
                     {
-                        width = ReadInt(bytes, thum_ifdEntries + 2 + 12 * j + 8, 2, isLittleEndian);
+                        width = ReadInt(bytes, thumbIfdOffset + 2 + 12 * j + 8, 2, isLittleEndian);
                     }
                     else if (thum_tagNum == 257)// 0x101
                     {
-                        height = ReadInt(bytes, thum_ifdEntries + 2 + 12 * j + 8, 2, isLittleEndian);
+                        height = ReadInt(bytes, thumbIfdOffset + 2 + 12 * j + 8, 2, isLittleEndian);
                     }
                     else if (thum_tagNum == 513)// 0x201
                     {
-                        imageStart = ReadInt(bytes, thum_ifdEntries + 2 + 12 * j + 8, 4, isLittleEndian) + exifStartPosition + 10;
+                        imageStart = ReadInt(bytes, thumbIfdOffset + 2 + 12 * j + 8, 4, isLittleEndian) + exifStartPosition + 10;
                     }
                     else if (thum_tagNum == 514)// 0x202
                     {
-                        thumbDataLength = ReadInt(bytes, thum_ifdEntries + 2 + 12 * j + 8, 4, isLittleEndian);
+                        thumbDataLength = ReadInt(bytes, thumbIfdOffset + 2 + 12 * j + 8, 4, isLittleEndian);
                     }
 
                     if ((width != 0) && (height != 0))
