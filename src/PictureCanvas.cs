@@ -134,7 +134,7 @@ namespace Phistory {
             // roughly in half between the two fainter classes, e.g. limit 10 gives 7 full, 2 mid,
             // 1 faint.
             int firstClassNum = limitForThisRow * 3 / 4;
-            int oddNum = (limitForThisRow - firstClassNum + 1) / 2;
+            int secondClassNum = (limitForThisRow - firstClassNum + 1) / 2;
             for (long columnTime = columnTimeBegin; columnTime < columnTimeEnd; columnTime += columnWidth) {
                 // Manager queries take milliseconds, while column bounds here are in ticks.
                 int count = Manager.Count(columnTime / TimeSpan.TicksPerMillisecond, (columnTime + columnWidth) / TimeSpan.TicksPerMillisecond);
@@ -153,7 +153,7 @@ namespace Phistory {
                         if (biggerThanLimit) {
                             if (itemDisplayOrder < firstClassNum) {
                                 picture.DisplayOpacity = FIRST_CLASS_OPACITY;
-                            } else if (itemDisplayOrder < firstClassNum + oddNum) {
+                            } else if (itemDisplayOrder < firstClassNum + secondClassNum) {
                                 picture.DisplayOpacity = SECOND_CLASS_OPACITY;
                             } else {
                                 picture.DisplayOpacity = THIRD_CLASS_OPACITY;
