@@ -178,7 +178,7 @@ namespace Phistory
 					}
 					else
 					{
-						step = 30 * TimeSpan.TicksPerDay;
+						step = 3 * TimeSpan.TicksPerDay;
 					}
 				}
 
